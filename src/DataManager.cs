@@ -6,10 +6,8 @@ using System;
 using System.Collections.Generic;
 
 
-using SA.Common.Models;
 using System.Security.Cryptography;
 using System.Linq;
-using UnionAssets.FLE;
 
 using UnityEngine.SceneManagement;
 
@@ -374,7 +372,7 @@ public class DataManager : PersistentSingleton<DataManager> {
 
 
 
-    public void ConsumeSpecialPower(SpecialPowersType specialPower, int v) {
+    public void ConsumeSpecialPower(SpecialPowersType specialPower, int v = 1) {
         var s = DataProgress.specialPowers.Find(y => y.type == specialPower);
 
         if (s != null) {

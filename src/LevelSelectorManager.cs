@@ -43,6 +43,7 @@ public class LevelSelectorManager : Singleton<LevelSelectorManager>
             }
             i++;
         });
+        _buttons.ForEach(y => y.ScrollviewParent = scrollView);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MBS;
 using MoreMountains.CorgiEngine;
 using MoreMountains.Tools;
 using UnityEngine;

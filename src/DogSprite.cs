@@ -1,0 +1,6 @@
+[System.Serializable]
+public class DogSprite
+{
+	public DogType dogType;
+	public string name;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class LevelInt {
+    public int levelId;
+    public int deaths;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LevelSprites
+{
+	public int id;
+	public Sprite levelImageSprite;
+	public Sprite dogSprite;
+}

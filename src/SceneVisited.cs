@@ -1,0 +1,5 @@
+[System.Serializable]
+public class SceneVisited {
+    public string sceneName;
+    public int visits;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class SpecialPowerAnalytics {
+    public SpecialPowersType type;
+    public int start;
+    public int end;
+}

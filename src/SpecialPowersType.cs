@@ -1,0 +1,6 @@
+public enum SpecialPowersType
+{
+    HuskyFreeze,
+    ChihuahuaCactus,
+    BernardDrink
+}
