@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A labelled editable number; the input field's end-edit event calls OnValueEdited.
+/// A labelled editable number; ending an edit of the input field calls OnValueEdited.
 /// </summary>
 public class ParameterFloatGUI : MonoBehaviour
 {
@@ -15,6 +15,11 @@ public class ParameterFloatGUI : MonoBehaviour
 
 	private string _parameterName;
 	private float _value;
+
+	void Awake()
+	{
+		input.onEndEdit.AddListener(OnValueEdited);
+	}
 
 	public string ParameterName
 	{
