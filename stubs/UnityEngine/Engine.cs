@@ -169,18 +169,19 @@ namespace UnityEngine {
             }
         }
 
-        static void Kill(Component c) {
+        static void Kill(Component c, bool mark = true) {
             if (c.destroyed) return;
             if (c.live) { c.live = false; Send(c, Msg.OnDisable); }
             if (c is MonoBehaviour mb) Scheduler.StopAll(mb);
             if (c.awakened) Send(c, Msg.OnDestroy);
-            c.destroyed = true;
+            c.destroyed = mark;
         }
 
         static void Kill(GameObject g) {
             if (g.destroyed) return;
             foreach (var c in g.comps.ToArray()) if (c.live) { c.live = false; Send(c, Msg.OnDisable); }
-            foreach (var c in g.comps.ToArray()) Kill(c);
+            foreach (var c in g.comps.ToArray()) Kill(c, false);
+            foreach (var c in g.comps) c.destroyed = true;
             foreach (var ch in g.transform.children.ToArray()) Kill(ch.go);
             g.destroyed = true;
             if (g.scene) objects.Remove(g);
