@@ -28,24 +28,9 @@ namespace MoreMountains.Tools
 	}
 
 	/// <summary>Singleton kept across scene loads; a later duplicate destroys its own object.</summary>
-	public class PersistentSingleton<T> : MonoBehaviour where T : Component
+	public class PersistentSingleton<T> : Singleton<T> where T : Component
 	{
-		protected static T _instance;
-
-		public static T Instance {
-			get {
-				if (_instance == null) {
-					_instance = FindObjectOfType<T>();
-					if (_instance == null)
-						_instance = new GameObject(typeof(T).Name).AddComponent<T>();
-				}
-				return _instance;
-			}
-		}
-
-		public static bool IsNull { get { return _instance == null; } }
-
-		protected virtual void Awake() {
+		protected override void Awake() {
 			if (_instance != null && _instance != this) {
 				Destroy(gameObject);
 				return;
