@@ -64,10 +64,10 @@ namespace UnityEngine {
             : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
         static bool Single(Type t) => Leaf(t) || IsRef(t) || Composite(t);
         static bool Deep(Type t) => Composite(t) || Composite(Elem(t));
-        static object New(Type t) => t.IsValueType || t.GetConstructor(Declared, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+        internal static object New(Type t) => t.IsValueType || t.GetConstructor(Declared, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
         // Serialized fields, base classes first; engine base classes (Object, Component, Behaviour...) contribute none.
-        static FieldInfo[] Fields(Type t) => cache.GetOrAdd(t, type => {
+        internal static FieldInfo[] Fields(Type t) => cache.GetOrAdd(t, type => {
             var list = new List<FieldInfo>();
             bool engineStruct = type.IsValueType && type.Assembly == Engine;
             for (; type != null && (engineStruct || type.Assembly != Engine) && type.Assembly != Core; type = type.BaseType)

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
     public class Object {
@@ -65,7 +64,7 @@ namespace UnityEngine {
             if (!Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             if (original is not GameObject && original is not Component) {
-                var o = (Object)Create(original.GetType());
+                var o = (Object)JsonUtility.New(original.GetType());
                 map[original] = o;
                 CopyFields(original, o, map);
                 o.name = original.name + "(Clone)";
@@ -89,7 +88,7 @@ namespace UnityEngine {
             var g = new GameObject(s.objName, GameObject.Bare) { active = s.active, layer = s.layer, tag = s.tag };
             map[s] = g;
             foreach (var c in s.comps) {
-                var c2 = (Component)Create(c.GetType());
+                var c2 = (Component)JsonUtility.New(c.GetType());
                 c2.go = g; g.comps.Add(c2); map[c] = c2;
                 if (c2 is Transform tr) { g.transform = tr; tr.lp = s.transform.lp; tr.lr = s.transform.lr; tr.ls = s.transform.ls; }
                 if (c is Behaviour b) ((Behaviour)c2).en = b.en;
@@ -101,33 +100,19 @@ namespace UnityEngine {
             return g;
         }
 
-        internal static object Create(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-            ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-
-        // Fields a copy takes: the engine's own component state, and the game's public/[SerializeField] serializable fields.
+        // Fields a copy takes: the game's serialized fields (JsonUtility's rule) and the engine's own component state.
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
         static readonly Type[] plumbing = { typeof(Object), typeof(GameObject), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(ScriptableObject) };
         static readonly MethodInfo memberwise = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         static FieldInfo[] Fields(Type type) {
             if (fieldCache.TryGetValue(type, out var r)) return r;
-            var list = new List<FieldInfo>();
-            for (var t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType) {
-                bool eng = t.Assembly == typeof(Object).Assembly;
-                if (eng && Array.IndexOf(plumbing, t) >= 0) continue;
-                foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (eng ? !typeof(Delegate).IsAssignableFrom(f.FieldType) : Serialized(f)) list.Add(f);
-            }
+            var list = new List<FieldInfo>(JsonUtility.Fields(type));
+            for (var t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+                if (t.Assembly == typeof(Object).Assembly && Array.IndexOf(plumbing, t) < 0)
+                    list.AddRange(Array.FindAll(t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), f => !typeof(Delegate).IsAssignableFrom(f.FieldType)));
             return fieldCache[type] = list.ToArray();
         }
-
-        static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
-            && (Single(f.FieldType) || Elem(f.FieldType) is Type e && Single(e));
-        static bool Single(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(Events.UnityEventBase).IsAssignableFrom(t)
-            || !t.IsAbstract && !t.ContainsGenericParameters && !typeof(Delegate).IsAssignableFrom(t) && !t.IsArray
-               && (t.IsValueType && t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System"));
-        static Type Elem(Type t) => t.IsArray ? (t.GetArrayRank() == 1 ? t.GetElementType() : null)
-            : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
         static void CopyFields(object s, object d, Dictionary<Object, Object> map, int depth = 0) {
             foreach (var f in Fields(s.GetType())) f.SetValue(d, Copy(f.GetValue(s), map, depth));
@@ -151,7 +136,7 @@ namespace UnityEngine {
                 return n;
             }
             if (t.IsValueType && t.Assembly == typeof(Object).Assembly || depth > 10 || !t.IsValueType && !t.IsDefined(typeof(SerializableAttribute), false)) return v;
-            var c = t.IsValueType ? memberwise.Invoke(v, null) : Create(t);
+            var c = t.IsValueType ? memberwise.Invoke(v, null) : JsonUtility.New(t);
             CopyFields(v, c, map, depth + 1);
             return c;
         }
