@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using MoreMountains.CorgiEngine;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,6 +46,23 @@ public abstract class GameTest : IDisposable {
         go.SetActive(active);
         return go.AddComponent<T>();
     }
+
+    /// <summary>A panel with its canvas, given its inspector values before it wakes.</summary>
+    protected static T Panel<T>(Action<T> inspector = null, bool canvasActive = true) where T : Panel {
+        var p = Make<T>(active: false);
+        p.canvas = Make<CanvasGroup>("canvas", p.transform, canvasActive);
+        if (inspector != null) inspector(p);
+        p.gameObject.SetActive(true);
+        return p;
+    }
+
+    /// <summary>A gameplay controller layout (its canvas and both hands) under parent.</summary>
+    protected static PanelGameplay.Controller Pad(Transform parent = null) => new PanelGameplay.Controller {
+        canvas = Make<CanvasGroup>("pad", parent), leftHanded = Make<CanvasGroup>("left", parent).transform, rightHanded = Make<CanvasGroup>("right", parent).transform
+    };
+
+    protected static string Scene => SceneManager.GetActiveScene().name;
+    protected static DataProgress Saved(DataManager dm) => ExportManager.ImportPersistent<DataProgress>(dm.dataProgressFilename);
 
     protected static Sprite BlankSprite(int w = 100, int h = 100) => Sprite.Create(null, new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
     protected static AudioClip BlankClip(string name = "clip") => AudioClip.Create(name, 4410, 1, 44100, false);

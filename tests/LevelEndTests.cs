@@ -7,14 +7,6 @@ using Xunit;
 
 /// <summary>Panels and prefabs built as the scenes held them (shared by the level-end, panel and shop tests).</summary>
 public abstract class PanelHostTest : GameTest {
-    protected static T Panel<T>(Action<T> inspector = null, bool canvasActive = true) where T : Panel {
-        var p = Make<T>(active: false);
-        p.canvas = Make<CanvasGroup>("canvas", p.transform, canvasActive);
-        if (inspector != null) inspector(p);
-        p.gameObject.SetActive(true);
-        return p;
-    }
-
     protected static T Prefab<T>(int texts = 0, Action<T, Text[]> bind = null) where T : Component {
         var g = Engine.CreatePrefab(typeof(T).Name);
         var c = g.AddComponent<T>();

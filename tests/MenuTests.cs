@@ -6,8 +6,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests : GameTest {
-    static string Scene => SceneManager.GetActiveScene().name;
-    static DataProgress Saved(DataManager dm) => ExportManager.ImportPersistent<DataProgress>(dm.dataProgressFilename);
 
     [Fact]
     public void IntroFadesInRoarsFadesOutAndGoesToMainMenu() {

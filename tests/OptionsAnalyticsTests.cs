@@ -7,23 +7,21 @@ using UnityEngine.UI;
 using Xunit;
 
 public class OptionsAnalyticsTests : ServerTest {
-    static T Ui<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
-    static PanelGameplay.Controller Pad() => new PanelGameplay.Controller { canvas = Ui<CanvasGroup>(), leftHanded = new GameObject("L").transform, rightHanded = new GameObject("R").transform };
 
     [Fact]
     public void OptionsReachSoundAndControllerAndResetOnlyAfterConfirm() {
         var dm = NewDataManager();
-        var play = MakePanel<PanelGameplay>(g => {
+        var play = Panel<PanelGameplay>(g => {
             g.buttons = new List<Button>(); g.controllerSimple = Pad(); g.controllerJumpOnJoystick = Pad();
-            g.countDownPanel = Ui<CanvasGroup>(); g.countDownTimer = Ui<Text>();
+            g.countDownPanel = Make<CanvasGroup>(); g.countDownTimer = Make<Text>();
         });
         var layout = Make<TypeOfControllerGUI>(active: false);
         layout.typeOne = new GameObject("One"); layout.typeTwo = new GameObject("Two");
         layout.gameObject.SetActive(true);
-        var o = MakePanel<PanelOptions>(p => {
-            p.transparencySlider = Ui<Slider>(); p.musicSlider = Ui<Slider>(); p.soundFXSlider = Ui<Slider>();
-            p.leftHandedToggle = Ui<Toggle>(); p.rightHandedToggle = Ui<Toggle>(); p.jumpOnJoystick = Ui<Toggle>();
-            p.youSure = MakePanel<Panel>();
+        var o = Panel<PanelOptions>(p => {
+            p.transparencySlider = Make<Slider>(); p.musicSlider = Make<Slider>(); p.soundFXSlider = Make<Slider>();
+            p.leftHandedToggle = Make<Toggle>(); p.rightHandedToggle = Make<Toggle>(); p.jumpOnJoystick = Make<Toggle>();
+            p.youSure = Panel<Panel>();
             p.transparencySlider.onValueChanged.AddListener(_ => p.TransparencyUpdate());
             p.musicSlider.onValueChanged.AddListener(_ => p.MusicVolumeUpdate());
             p.soundFXSlider.onValueChanged.AddListener(_ => p.SoundFxVolumeUpdate());
@@ -70,7 +68,7 @@ public class OptionsAnalyticsTests : ServerTest {
         var gen = Make<LevelGenerator>(active: false);
         JsonUtility.FromJsonOverwrite("{\"levels\":[{\"id\":0},{\"id\":1}]}", gen);
         gen.gameObject.SetActive(true);
-        var d = MakePanel<PanelDesigner>(p => {
+        var d = Panel<PanelDesigner>(p => {
             p.parametersContainer = new GameObject("Rows").transform;
             var row = Engine.CreatePrefab("Row");
             p.parameterIntGUIPrefab = row.AddComponent<ParameterIntGUI>();

@@ -7,18 +7,14 @@ using UnityEngine.UI;
 using Xunit;
 
 public class PanelsTests : PanelHostTest {
-    static PanelGameplay.Controller Controller(Transform t) => new PanelGameplay.Controller {
-        canvas = Make<CanvasGroup>("pad", t), leftHanded = Make<CanvasGroup>("left", t).transform, rightHanded = Make<CanvasGroup>("right", t).transform
-    };
-
     [Fact]
     public void PanelsPauseTheGameAndPlayResumesAfterACountdown() {
         NewDataManager();
         var gm = GameManager.Instance;
         var play = Panel<PanelGameplay>(p => {
             p.buttons = new List<Button> { Make<Button>("jump", p.transform) };
-            p.controllerSimple = Controller(p.transform);
-            p.controllerJumpOnJoystick = Controller(p.transform);
+            p.controllerSimple = Pad(p.transform);
+            p.controllerJumpOnJoystick = Pad(p.transform);
             p.countDownPanel = Make<CanvasGroup>("countdown", p.transform);
             p.countDownTimer = Make<Text>("timer", p.transform);
         });

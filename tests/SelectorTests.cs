@@ -5,8 +5,6 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SelectorTests : GameTest {
-    static string Scene => SceneManager.GetActiveScene().name;
-    static DataProgress Saved(DataManager dm) => ExportManager.ImportPersistent<DataProgress>(dm.dataProgressFilename);
 
     static FrameItemGUI FramePrefab(string name) {
         var p = Engine.CreatePrefab(name);

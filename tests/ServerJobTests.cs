@@ -9,7 +9,7 @@ public class ServerJobTests : ServerTest {
         Engine.Version = "1.9.0";
         server.Version = "1.10.0";
         NewDataManager();
-        var panel = MakePanel<VerifyLastVersionPanel>();
+        var panel = Panel<VerifyLastVersionPanel>();
         RunUntil(() => panel.canvas.alpha == 1f);
         panel.CheckForUpdate();
         Assert.Contains("OpenURL: market://details?id=com.example.puppyWithAnAk47", Engine.Logs);
@@ -23,7 +23,7 @@ public class ServerJobTests : ServerTest {
         Engine.Version = app;
         server.Version = onServer;
         var dm = NewDataManager();
-        var panel = MakePanel<VerifyLastVersionPanel>();
+        var panel = Panel<VerifyLastVersionPanel>();
         bool valid = false;
         dm.evtVersionCondeUpdated += () => valid = true;
         RunUntil(() => valid || Engine.Logs.Contains("Bundle Identifier is invalid"));
@@ -36,7 +36,7 @@ public class ServerJobTests : ServerTest {
     public void UnreachableServerLogsTheErrorAndShowsNothing() {
         server.Stop();
         var dm = NewDataManager();
-        var panel = MakePanel<VerifyLastVersionPanel>();
+        var panel = Panel<VerifyLastVersionPanel>();
         var ad = NewPromotion();
         RunUntil(() => Engine.Logs.Exists(l => l.Contains("127.0.0.1:" + server.Port)));
         Engine.RunSeconds(0.5f);

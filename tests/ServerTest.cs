@@ -38,14 +38,4 @@ public abstract class ServerTest : GameTest {
         for (int i = 0; i < 1000 && !done(); i++) { Engine.Step(); Thread.Sleep(10); }
         Assert.True(done());
     }
-
-    protected static T MakePanel<T>(Action<T> inspector = null) where T : Panel {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        var p = go.AddComponent<T>();
-        p.canvas = go.AddComponent<CanvasGroup>();
-        if (inspector != null) inspector(p);
-        go.SetActive(true);
-        return p;
-    }
 }

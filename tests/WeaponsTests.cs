@@ -11,12 +11,6 @@ public class WeaponsTests : KitTest {
         return w;
     }
 
-    static P NewPanel<P>() where P : Panel {
-        var p = Make<P>(active: false);
-        p.canvas = p.gameObject.AddComponent<CanvasGroup>();
-        return p;
-    }
-
     static T Shot<T>(float x, float y = 0, int mask = 0) where T : Projectile {
         var p = At<T>(x, y, 11);
         p.CollisionMask = mask;
@@ -32,13 +26,12 @@ public class WeaponsTests : KitTest {
             SpriteManager.Instance.weaponsSprites.Add(new WeaponSprites { type = t, sprite = BlankSprite(), name = t.ToString(), weapon = w });
         }
         var shoot = Make<CharacterBehavior>().gameObject.AddComponent<CharacterShoot>();
-        var shop = NewPanel<Panel>();
-        shop.gameObject.SetActive(true);
-        var panel = NewPanel<PanelWeapons>();
-        panel.weaponsContainer = new GameObject("list").transform;
-        (panel.weaponGUIPrefab, panel.weaponDisabledGUIPrefab, panel.shopPanel) = (Item("Owned"), Item("Locked"), shop);
-        panel.moreButton = Engine.CreatePrefab("more").AddComponent<Button>();
-        panel.gameObject.SetActive(true);
+        var shop = Panel<Panel>();
+        var panel = Panel<PanelWeapons>(p => {
+            p.weaponsContainer = new GameObject("list").transform;
+            (p.weaponGUIPrefab, p.weaponDisabledGUIPrefab, p.shopPanel) = (Item("Owned"), Item("Locked"), shop);
+            p.moreButton = Engine.CreatePrefab("more").AddComponent<Button>();
+        });
         Engine.Step();
 
         GamePlayInputManager.Instance.ChangeWeaponButton();
