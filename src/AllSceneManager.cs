@@ -8,6 +8,7 @@ public class AllSceneManager : Singleton<AllSceneManager>
 	public string mainMenu = "MainMenu";
 	public string levelSelector = "LevelSelector";
 	public string gamePlay = "GamePlay";
+	public string story = "Story";
 
 	public event Action<string> evtBackScene;
 
@@ -16,9 +17,15 @@ public class AllSceneManager : Singleton<AllSceneManager>
 		GoTo(mainMenu);
 	}
 
+	// A new player sees the story first; its Skip or end marks it seen and comes back here.
 	public void GoToLevelSelector()
 	{
-		GoTo(levelSelector);
+		GoTo(PersistentSingleton<DataManager>.Instance.DataProgress.storyModeSeen ? levelSelector : story);
+	}
+
+	public void GoToStory()
+	{
+		GoTo(story);
 	}
 
 	public void GoToGamePlay()

@@ -31,6 +31,12 @@ public class GamePlayLevelManager : Singleton<GamePlayLevelManager>
 		PlayNormalMusic();
 	}
 
+	// Leaving the level clears its collected items, as its start does: afterwards only banked bones count.
+	void OnDestroy()
+	{
+		PersistentSingleton<DataManager>.Instance.ResetLostItems();
+	}
+
 	public void PlayNormalMusic()
 	{
 		AudioClip clip = PersistentSingleton<DataManager>.Instance.GetBackgroundMusicLevel();

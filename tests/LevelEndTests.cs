@@ -45,9 +45,12 @@ public abstract class PanelHostTest : GameTest {
 }
 
 public class LevelEndTests : PanelHostTest {
-    [Fact]
-    public void ReachingTheGoalUnlocksTheNextLevelAndShowsThePassedPanel() {
-        var dm = PlayLevel(2, d => d.DataPersistent.levels.AddRange(d.DataPersistent.levels.ToArray()));
+    // With the shipped levels, Continue plays on until the next level is one of the last three.
+    [Theory]
+    [InlineData(0, "GamePlay")]
+    [InlineData(2, "LevelSelector")]
+    public void ReachingTheGoalUnlocksTheNextLevelAndShowsThePassedPanel(int level, string continuesTo) {
+        var dm = PlayLevel(level, d => { d.DataProgress.coins = 20; d.DataProgress.storyModeSeen = true; });
         PersistentSingleton<SpriteManager>.Instance.dogSprites.Add(new DogSprite { dogType = DogType.Husky, name = "Rex" });
         var panel = Panel<PanelLevelPassed>(p => p.numberOfLevelPasses = ScriptableObject.CreateInstance<ActivationsUntilFireEvent>(), false);
         var count = Make<CoinsCollectedInLevelGUI>("count", panel.canvas.transform);
@@ -55,6 +58,7 @@ public class LevelEndTests : PanelHostTest {
         var caption = Make<LevelPassedTextGUI>("caption", panel.canvas.transform);
         caption.text = Make<Text>();
         caption.dogText = "You saved #DOG!";
+        caption.tutorial0Text = "Tutorial done";
         caption.replaceString = "#DOG";
         var bonus = Make<BonusBonesGUI>(active: false);
         bonus.bonus = Make<Text>();
@@ -70,20 +74,23 @@ public class LevelEndTests : PanelHostTest {
 
         GameManager.Instance.Player.transform.position = goal.transform.position;
         Engine.Step();
-        Assert.Equal(3, dm.DataProgress.currentLevelId);
-        Assert.Contains(3, dm.DataProgress.idsLevelsUnlocked);
+        Assert.Equal(level + 1, dm.DataProgress.currentLevelId);
+        Assert.Contains(level + 1, dm.DataProgress.idsLevelsUnlocked);
         Assert.Equal(3, dm.DataProgress.currentLevel.bonusBones);
-        Assert.Equal(13, dm.DataProgress.coins);
+        Assert.Equal(33, dm.DataProgress.coins);
         Assert.Equal(1f, panel.canvas.alpha);
         Assert.Equal("3", bonus.bonus.text);
         Assert.True(bonus.container.activeSelf);
         Engine.RunSeconds(2);
-        Assert.Equal("You saved Rex!", caption.text.text);
+        Assert.Equal(level == 0 ? "Tutorial done" : "You saved Rex!", caption.text.text);
         Assert.Equal("10", count.text.text);
         Assert.Equal("10", bonus.coins.text);
 
         panel.Continue();
-        Assert.Equal("GamePlay", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(continuesTo, Scene);
+        // Once the level is left, only banked bones count: they can't buy what costs more.
+        Assert.Equal(33, dm.DataProgress.GetAllCoins);
+        Assert.False(dm.BuyAmmo(Weapon.Type.Shotgun, 40, 20));
     }
 
     [Fact]

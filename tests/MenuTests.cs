@@ -106,7 +106,10 @@ public class MenuTests : GameTest {
     [Fact]
     public void StoryShowsSlidesPageByPageThenMarksSeenAndGoesToLevelSelector() {
         var dm = NewDataManager();
-        var selector = Make<AllSceneManager>().levelSelector;
+        var scenes = Make<AllSceneManager>();
+        var (story, selector) = (scenes.story, scenes.levelSelector);
+        scenes.GoToLevelSelector(); // the main menu's way to the level selector, for a new player
+        Assert.Equal(story, Scene);
         var (sm, slides, box) = Story(3);
         Engine.Step();
         Assert.Equal(new[] { true, false, false }, System.Array.ConvertAll(slides, s => s.activeSelf));
@@ -123,6 +126,11 @@ public class MenuTests : GameTest {
         sm.Continue();
         Assert.True(Saved(dm).storyModeSeen);
         Assert.Equal(selector, Scene);
+        AllSceneManager.Instance.GoToLevelSelector();
+        Assert.Equal(selector, Scene);
+        AllSceneManager.Instance.GoToStory();
+        Assert.Equal(story, Scene);
+        Assert.Equal(2, dm.DataProgress.scenesVisited.Find(s => s.sceneName == story).visits);
     }
 
     [Theory]

@@ -69,9 +69,8 @@ public class PanelsTests : PanelHostTest {
     [InlineData(typeof(PanelGameOver), "GoHome", 0, "LevelSelector")]
     [InlineData(typeof(PanelGameOver), "Restart", 0, "GamePlay")]
     [InlineData(typeof(PanelLevelPassed), "Back", 0, "LevelSelector")]
-    [InlineData(typeof(PanelLevelPassed), "Continue", 1, "LevelSelector")] // one of the last three levels
     public void PanelButtonsLoadTheirScene(Type panel, string button, int levelId, string scene) {
-        var dm = NewDataManager(d => d.DataProgress.currentLevelId = levelId);
+        var dm = NewDataManager(d => { d.DataProgress.currentLevelId = levelId; d.DataProgress.storyModeSeen = true; });
         var go = new GameObject("panel");
         go.SetActive(false);
         var p = go.AddComponent(panel);

@@ -41,9 +41,9 @@ public class SelectorTests : GameTest {
     public void SelectorListsLevelsLockedUnlessUnlockedAndPlaysTheChosenOne() {
         var dm = NewDataManager(d => d.DataProgress.idsLevelsUnlocked.Add(2));
         var (sel, frames) = Selector();
-        Assert.Equal(new[] { "Training Yard", "Back Alley", null, "Rooftops", "Cat Fortress" }, Array.ConvertAll(frames, f => f.levelName.text));
+        Assert.Equal(new[] { "Training Yard", "Back Alley", null, "Rooftops", "Cat Fortress", "Sewers", "Junkyard" }, Array.ConvertAll(frames, f => f.levelName.text));
         Assert.StartsWith("SpecialFrame", frames[2].name);
-        Assert.Equal(new[] { false, true, true, false, true }, Array.ConvertAll(frames, Locked));
+        Assert.Equal(new[] { false, true, true, false, true, true, true }, Array.ConvertAll(frames, Locked));
         Assert.Equal("Learn to run, jump and shoot", frames[0].caption.text);
         Assert.All(frames, f => Assert.Same(sel.scrollView, f.btnDragScrollview.scrollView));
 

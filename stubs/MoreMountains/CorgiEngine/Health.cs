@@ -24,6 +24,9 @@ namespace MoreMountains.CorgiEngine
 			if (CurrentHealth <= 0)
 				return;
 			CurrentHealth = Math.Max(CurrentHealth - damage, 0);
+			var number = GetComponent<DamageTakenNumber>();
+			if (number != null)
+				number.DamageTaken(damage);
 			if (CurrentHealth > 0)
 				return;
 			if (evtDead != null)
