@@ -22,16 +22,13 @@ public class AmmoGUI : MonoBehaviour {
 
     public void OnDisable()
     {
-        if (enabled)
+        // The singleton may already be gone during shutdown; touching Instance then could
+        // create a new one.
+        if (!PersistentSingleton<DataManager>.IsNull)
         {
-            // The singleton may already be gone during shutdown; touching Instance then could
-            // create a new one.
-            if (!PersistentSingleton<DataManager>.IsNull)
-            {
-                PersistentSingleton<DataManager>.Instance.evtAmmoChanged -= UpdateText;
-                PersistentSingleton<DataManager>.Instance.evtWeaponChanged -= UpdateWeapon;    
-            }   
-        }
+            PersistentSingleton<DataManager>.Instance.evtAmmoChanged -= UpdateText;
+            PersistentSingleton<DataManager>.Instance.evtWeaponChanged -= UpdateWeapon;    
+        }   
     }
 
     // Use this for initialization

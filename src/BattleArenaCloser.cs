@@ -126,7 +126,7 @@ public class BattleArenaCloser : MonoBehaviour {
 					if (simpleProjectile != null)
 						simpleProjectile.DestroyProjectile();
 					else
-						Destroy(y);
+						Destroy(y.gameObject);
 				}
 			});
 

@@ -78,7 +78,7 @@ public class CrossPromotionManager : PersistentSingleton<CrossPromotionManager>
                 Debug.Log(data[0] + " " + data[1]);
             }
         }
-        
+        w.Dispose();
     }
 
     IEnumerator LoadImage(string imageUrl, string linkUrl)

@@ -739,6 +739,10 @@ public class DataManager : PersistentSingleton<DataManager> {
         if (ammo != null) {
             ammo.quantity += ammoAmount;
         }
+        else {
+            ammo = new Ammo { weaponType = ammoType, quantity = ammoAmount };
+            DataProgress.ammo.Add(ammo);
+        }
 
         if (!DataProgress.weaponsOwned.Contains(ammo.weaponType)) {
             DataProgress.weaponsOwned.Add(ammo.weaponType);
@@ -986,6 +990,7 @@ public class DataManager : PersistentSingleton<DataManager> {
 
     }
     private void StartAnalytics() {
+        timePassedLevel = 0;
 
         var la = GetCurrentLevelAnalytics();
 

@@ -23,8 +23,8 @@ public class DeepLink : MonoBehaviour {
         }
     }
 	private void Start() {
-		// Any stored launch link, whatever its content, grants the shotgun again on every start.
-		if (PersistentSingleton<DataManager>.Instance.DataProgress.launchedFromUrl != string.Empty) {
+		// A stored launch link that names the golden shotgun grants it on start.
+		if (PersistentSingleton<DataManager>.Instance.DataProgress.launchedFromUrl != null && PersistentSingleton<DataManager>.Instance.DataProgress.launchedFromUrl.Contains("goldenShotgun")) {
 			PersistentSingleton<DataManager>.Instance.AwardGoldenShotgun();
 		}
 	}

@@ -26,9 +26,10 @@ public class EnemiesRegister : MonoBehaviour {
 
     void OnDestroy()
     {
-        // Counted for every destroyed object with this component, including scene unloads, and the
-        // boss too.
-        PersistentSingleton<DataManager>.Instance.EnemyKilled();
+        // Only an enemy whose health ran out counts as killed, not one removed with its scene.
+        var health = GetComponent<Health>();
+        if (health != null && health.CurrentHealth <= 0)
+            PersistentSingleton<DataManager>.Instance.EnemyKilled();
         if (!isGatoz)
         {
             enemies.Remove(GetComponent<CorgiController>());

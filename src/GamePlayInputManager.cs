@@ -9,6 +9,8 @@ public class GamePlayInputManager : InputManager
 {
 	private static GamePlayInputManager _instance;
 
+	public new static bool IsNull { get { return _instance == null; } }
+
 	public static GamePlayInputManager Instance
 	{
 		get

@@ -77,8 +77,8 @@ public class HealthBarGUI : MonoBehaviour
                 // bar, bar 1 gets 0.4.
                 var xScale = (float)  (health.CurrentHealth - i * miniBarHealth) / miniBarHealth;
                 _miniBars[i].localScale = new Vector3(xScale * minibarInitialScale.x, minibarInitialScale.y, minibarInitialScale.z);
-                _miniBars[i].localPosition = new Vector3(((i - xScale - numberMiniBars/2f) * miniBarSize.x) ,
-                    (0), 0);
+                _miniBars[i].localPosition = new Vector3(((i % maxOnRow - xScale - maxOnRow * 0.5f) * miniBarSize.x) ,
+                    -(i / maxOnRow) * miniBarSize.y, 0);
             }
             // Bars whose range is fully lost are deactivated and never reactivated here.
             if(health.CurrentHealth <= i * miniBarHealth)

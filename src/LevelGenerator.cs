@@ -202,7 +202,8 @@ public class LevelGenerator : Singleton<LevelGenerator>
         {
             // The level is chosen from saved progress: the special list when the special flag is
             // set, otherwise levels matched by id.
-            _currentLevel = new Level(specialLevels.Find(y => y.id == PersistentSingleton<DataManager>.Instance.DataProgress.currentSpecialLevelId));
+            var specialLevel = specialLevels.Find(y => y.id == PersistentSingleton<DataManager>.Instance.DataProgress.currentSpecialLevelId);
+            _currentLevel = specialLevel != null ? new Level(specialLevel) : null;
         }
         else
         {
@@ -523,6 +524,10 @@ public class LevelGenerator : Singleton<LevelGenerator>
         SpawnCats(totalDamage, InstantiateCat, MinCatDistBetween, elevationFromGround);
         List<GameObject> items = SpawnItems(GetNumberOfCoins(), InstntiateCoinSpecialPowerOrAmmo, MinCoinsDistBetween, elevationFromGround);
         
+        // With no spawner there are no coins to replace.
+        if (items == null)
+            return;
+
         // Special powers and then ammo replace randomly chosen coins, so the total item count
         // stays at the coin count.
         SpawnSpecialPowers(items);
@@ -538,6 +543,10 @@ public class LevelGenerator : Singleton<LevelGenerator>
 
     private void GenerateSpecialLevel(SpecialLevel specialLevel)
     {
+        // Without a matching special level, Awake has already sent play back to the level selector.
+        if (specialLevel == null)
+            return;
+
         _currentLevel = new Level(specialLevel);
         StartCoroutine(SetPlayerHealthTo1());
                 

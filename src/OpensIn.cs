@@ -42,7 +42,7 @@ public class OpensIn : MonoBehaviour {
         float timePassed = 0;
         while(timePassed < timer) {
             timePassed += Time.deltaTime;
-            float timeRemaining = timer - timePassed;
+            float timeRemaining = Mathf.Max(timer - timePassed, 0f);
 
             // Remaining time is shown as minutes:seconds, floored. 75.4 shows "01:15".
             text.text = string.Format("{0:00}:{1:00}",

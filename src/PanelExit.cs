@@ -7,8 +7,6 @@ public class PanelExit : Panel
     {
         base.OnEnable();
         Singleton<AllSceneManager>.Instance.evtBackScene += BackScene;
-        // Only evtBackScene is removed in OnDisable; the evtShowExitPanel handler stays attached
-        // after disable.
         Singleton<GUIManager>.Instance.evtShowExitPanel += Exit;
 
 	}
@@ -25,6 +23,10 @@ public class PanelExit : Panel
         if (!Singleton<AllSceneManager>.IsNull)
         {
             Singleton<AllSceneManager>.Instance.evtBackScene -= BackScene;
+        }
+        if (!Singleton<GUIManager>.IsNull)
+        {
+            Singleton<GUIManager>.Instance.evtShowExitPanel -= Exit;
         }
     }
 

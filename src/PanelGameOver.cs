@@ -124,10 +124,14 @@ public class PanelGameOver : Panel
 			childs++;
 		}
 
-		// With nothing lost, the whole group is hidden. It is never reactivated here.
+		// With nothing lost, the whole group is hidden; otherwise it is shown again.
 		if (PersistentSingleton<DataManager>.Instance.DataProgress.currentLevel.specialPowers.Count == 0 && PersistentSingleton<DataManager>.Instance.DataProgress.currentLevel.ammo.Count == 0 && bonesCount == 0)
 		{
 			thingsLostGroup.gameObject.SetActive(false);
+		}
+		else
+		{
+			thingsLostGroup.gameObject.SetActive(true);
 		}
     }
 }

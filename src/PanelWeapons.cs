@@ -25,7 +25,7 @@ public class PanelWeapons : Panel
 
 	void OnDestroy()
 	{
-		if(!InputManager.IsNull)
+		if(!GamePlayInputManager.IsNull)
 		{
 			GamePlayInputManager.Instance.evtChangeWeapon -= ShowPanel;
 		}

@@ -40,9 +40,11 @@ public class SpecialPowersGUI : MonoBehaviour
 
 	void GamePaused(bool obj)
 	{
-		// On resume, a freeze with time left starts again for the remaining seconds.
+		// On resume, the suspended freeze is stopped and a freeze with time left starts again for
+		// the remaining seconds.
 		if (obj == false && _timeRemaining > .0f)
 		{
+			StopAllCoroutines();
 			DisabledForAWhile(_timeRemaining);
 		}
 	}

@@ -38,7 +38,7 @@ public class WeaponShopItemGUI : MonoBehaviour
 			else
 			{
 				// Counts above 999 are shown in thousands, e.g. 1500 gives 1.5 followed by K.
-				ammoAmount.text = ammo.amountOfAmmo > 999 ? String.Format("{0,00}K", ammo.amountOfAmmo / 1000f) : ammo.amountOfAmmo.ToString();
+				ammoAmount.text = ammo.amountOfAmmo > 999 ? String.Format("{0:0.#}K", ammo.amountOfAmmo / 1000f) : ammo.amountOfAmmo.ToString();
 			}
 			priceCoins.text = ammo.coinsPrice.ToString();
 			description.text = ammo.description;

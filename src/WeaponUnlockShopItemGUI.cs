@@ -41,7 +41,7 @@ public class WeaponUnlockShopItemGUI : MonoBehaviour
 			}
 			else
 			{
-				ammoAmount.text = unlockWeapon.amountOfAmmo > 999? String.Format("{0,00}K", unlockWeapon.amountOfAmmo / 1000f) : unlockWeapon.amountOfAmmo.ToString();
+				ammoAmount.text = unlockWeapon.amountOfAmmo > 999? String.Format("{0:0.#}K", unlockWeapon.amountOfAmmo / 1000f) : unlockWeapon.amountOfAmmo.ToString();
 			}
 			// The price comes from the store by product id rather than from a coin amount.
 			priceCoins.text = ShopManager.Instance.GetPrice(_unlockWeapon.productId);

@@ -163,6 +163,22 @@ public class LevelEndTests : PanelHostTest {
         Assert.Equal(0, lost.childCount);
     }
 
+    [Fact]
+    public void AGameOverWithNothingLostDoesNotHideWhatTheNextOneLost() {
+        var dm = PlayLevel(2);
+        var panel = GameOverPanel();
+        Engine.Step();
+        var player = GameManager.Instance.Player;
+        player.Lives = 1;
+        player.TakeDamage(100, null);
+        Assert.False(panel.thingsLostGroup.gameObject.activeSelf);
+        panel.JustContinue();
+        dm.CollectCoins(10);
+        player.Lives = 1;
+        player.TakeDamage(100, null);
+        Assert.True(panel.thingsLostGroup.gameObject.activeSelf);
+    }
+
     [Theory]
     [InlineData(2, false)]
     [InlineData(1, true)]

@@ -153,6 +153,20 @@ public class LevelTests : GameTest {
     }
 
     [Fact]
+    public void TheFirstLevelsHaveNoSpawnersAndSoNoItems() {
+        var g = Level(50, dm => dm.DataProgress.currentLevelId = 1);
+        Engine.Step();
+        Assert.Equal(4, Pieces(g).Length);
+        Assert.Empty(g.levelContainer.GetComponentsInChildren<Coin>(true));
+    }
+
+    [Fact]
+    public void ASavedSpecialLevelThatIsNotConfiguredGoesBackToTheLevelSelector() {
+        Level(30, dm => { dm.DataProgress.isSpecialLevel = true; dm.DataProgress.currentSpecialLevelId = 5; dm.DataProgress.storyModeSeen = true; });
+        Assert.Equal("LevelSelector", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void SpecialLevelTakesItsInsertLevelsCatsHasOneCheckpointAndNoItems() {
         var player = Make<CharacterBehavior>();
         var g = Level(30, dm => { dm.DataProgress.isSpecialLevel = true; dm.DataProgress.currentSpecialLevelId = 0; }, g => {

@@ -142,6 +142,19 @@ public class PickupsTests : KitTest {
         Assert.Equal(low ? Color.red : Color.white, gui.text.color);
     }
 
+    [Fact]
+    public void AmmoWidgetIgnoresAmmoChangesWhileDisabled() {
+        var dm = NewDataManager();
+        var gui = NewAmmoGui();
+        Engine.Step();
+        gui.enabled = false;
+        dm.CurrentWeaponAmmoQuantity = 7;
+        Assert.NotEqual("7", gui.text.text);
+        gui.enabled = true;
+        dm.CurrentWeaponAmmoQuantity = 8;
+        Assert.Equal("8", gui.text.text);
+    }
+
     [Theory]
     [InlineData(1, false)]
     [InlineData(3, true)]

@@ -127,15 +127,19 @@ public class SelectorTests : GameTest {
     }
 
     [Fact]
-    public void DeepLinkWithoutTheParameterIsKeptAndAwardsOnTheNextStart() {
+    public void DeepLinkWithoutTheParameterIsKeptAndAwardsNothingOnTheNextStart() {
         var dm = NewDataManager();
         var link = Make<DeepLink>();
         Engine.Step();
         link.LaunchFromUrl("puppy://open");
         Assert.Equal("puppy://open", dm.DataProgress.launchedFromUrl);
-        Assert.False(dm.DataProgress.isGoldenShotgunAwarded);
         Make<DeepLink>();
         Engine.Step();
-        Assert.True(dm.DataProgress.isGoldenShotgunAwarded);
+        Assert.False(dm.DataProgress.isGoldenShotgunAwarded);
+        // Nor does an unset stored link.
+        dm.DataProgress.launchedFromUrl = null;
+        Make<DeepLink>();
+        Engine.Step();
+        Assert.False(dm.DataProgress.isGoldenShotgunAwarded);
     }
 }
