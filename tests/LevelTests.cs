@@ -163,7 +163,7 @@ public class LevelTests : GameTest {
     [Fact]
     public void ASavedSpecialLevelThatIsNotConfiguredGoesBackToTheLevelSelector() {
         Level(30, dm => { dm.DataProgress.isSpecialLevel = true; dm.DataProgress.currentSpecialLevelId = 5; dm.DataProgress.storyModeSeen = true; });
-        Assert.Equal("LevelSelector", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("LevelSelector", GameTest.Scene);
     }
 
     [Fact]
