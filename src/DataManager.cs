@@ -73,10 +73,6 @@ public class DataManager : PersistentSingleton<DataManager> {
     [SerializeField]
     private DataPersistent _dataPersistent;
 
-    public DataManager() {
-
-    }
-
     public bool NeedsUpdate(bool forceCheck=false) {
        
         if (!DataProgress.serverBundleIndetifier.isValid) {
@@ -87,9 +83,7 @@ public class DataManager : PersistentSingleton<DataManager> {
 
         BundleIdentifier bundleIdentifierCurrent = new BundleIdentifier(Application.version);
 
-        bool needsUpdate_r = bundleIdentifierCurrent.IsThisOlderThan(DataProgress.serverBundleIndetifier);
-
-        return needsUpdate_r;
+        return bundleIdentifierCurrent.IsThisOlderThan(DataProgress.serverBundleIndetifier);
     }
 
 

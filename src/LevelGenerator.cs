@@ -787,8 +787,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
 
     private GameObject InstntiateCoinSpecialPowerOrAmmo(List<PrefabProbability> prefabProParam = null)
     {
-        var prodbs = coinsPrefabs;
-        GameObject prefab = prodbs[Random.Range(0,prodbs.Count)];
+        GameObject prefab = coinsPrefabs[Random.Range(0,coinsPrefabs.Count)];
         GameObject item = Instantiate(prefab);
         return item;
     }

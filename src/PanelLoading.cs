@@ -4,8 +4,6 @@ public class PanelLoading : MonoBehaviour
 {
     public GameObject panel;
 
-    public PanelLoading() { }
-
     /// <summary>
     /// Paired with OnDisable so handlers fire only while this overlay is active.
     /// </summary>
