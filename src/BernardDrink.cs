@@ -21,8 +21,8 @@ public class BernardDrink : MonoBehaviour
         // World-space width of the main camera's view, taken from the viewport's bottom-left and
         // bottom-right corners.
         cameraWidth = Vector2.Distance(
-            (Vector2)Camera.main.ViewportToWorldPoint(new Vector3(1f, 0f)),
-            (Vector2)Camera.main.ViewportToWorldPoint(new Vector3(0f, 0f)));
+            Camera.main.ViewportToWorldPoint(new Vector3(1f, 0f)),
+            Camera.main.ViewportToWorldPoint(new Vector3(0f, 0f)));
         particles.SetActive(true);
     }
 

@@ -61,12 +61,12 @@ public class CrossPromotionAd : MonoBehaviour
         if (tex.width > tex.height)
         {
             float val = adImage.rectTransform.sizeDelta.x;
-            adImage.rectTransform.sizeDelta = new Vector2(val, val * ((float)tex.height / (float)tex.width));
+            adImage.rectTransform.sizeDelta = new Vector2(val, val * ((float)tex.height / tex.width));
         }
         else
         {
             float val = adImage.rectTransform.sizeDelta.y;
-            adImage.rectTransform.sizeDelta = new Vector2(val * ((float)tex.width / (float)tex.height), val);
+            adImage.rectTransform.sizeDelta = new Vector2(val * ((float)tex.width / tex.height), val);
         }
         _linkUrl = getAdData.linkUrl;
         panel.gameObject.SetActive(true);
