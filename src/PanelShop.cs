@@ -106,7 +106,7 @@ public class PanelShop : Panel
 					AmmoShopItem ammo = DataManager.Instance.DataPersistent.ammShopItems.Find(a => a.ammoType == y.ammoType);
 					if (ammo != null)
 					{
-						WeaponUnlockItem newWeapon = new WeaponUnlockItem(y.ammoType, "unlockweapon", ammo.amountOfAmmo, ammo.description);
+						WeaponUnlockItem newWeapon = new WeaponUnlockItem(y.ammoType, DataManager.UNLOCK_WEAPON, ammo.amountOfAmmo, ammo.description);
 						// Set before Start runs on the new item, which reads it to tint the panel
 						// halfway between normal and important.
 						item.colorLerp = 0.5f;
